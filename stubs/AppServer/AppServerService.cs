@@ -95,9 +95,9 @@ namespace AppServer
             return table;
         }
 
-        private static DataTable WholeTable(string name)
+        private static DataTable WholeTable(string name, int count)
         {
-            return Run("SELECT * FROM \"" + name + "\"", new object[0], r => Table(r, name, -1));
+            return Run("SELECT * FROM \"" + name + "\"", new object[0], r => Table(r, name, count));
         }
 
         public static byte[] Packet(DataTable table)
@@ -118,7 +118,7 @@ namespace AppServer
         private static byte[] Matching(string name, IEnumerable<object> keys)
         {
             HashSet<string> wanted = new HashSet<string>(keys.Select(k => Convert.ToString(k, CultureInfo.InvariantCulture)));
-            DataTable table = WholeTable(name);
+            DataTable table = WholeTable(name, -1);
             foreach (DataRow row in table.Select())
             {
                 if (!wanted.Contains(Convert.ToString(row[0], CultureInfo.InvariantCulture)))
@@ -184,7 +184,7 @@ namespace AppServer
         public object AS_GetParams(string ProviderName, ref object OwnerData)
         {
             Log("AS_GetParams", ProviderName, OwnerData);
-            return Packet(Run("SELECT * FROM \"" + ProviderName + "\"", new object[0], r => Table(r, ProviderName, 0)));
+            return Packet(WholeTable(ProviderName, 0));
         }
 
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)

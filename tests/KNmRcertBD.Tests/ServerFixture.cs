@@ -39,7 +39,7 @@ namespace KNmRcertBD.Tests
             return client;
         }
 
-        public static int FreePort()
+        private static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
