@@ -9,7 +9,6 @@ using Xunit;
 namespace KNmRcertBD.Tests
 {
     /// <summary>The jobs of KNmRcert, called through IKNmRcert and Midas.IAppServer as a COM client calls them.</summary>
-    [Collection("server")]
     public class KNmRcertTests : IDisposable
     {
         private readonly ServerFixture server;
@@ -17,9 +16,9 @@ namespace KNmRcertBD.Tests
         private readonly IKNmRcert app;
         private readonly Midas.IAppServer midas;
 
-        public KNmRcertTests(ServerFixture server)
+        public KNmRcertTests()
         {
-            this.server = server;
+            server = new ServerFixture();
             client = server.Connect();
             app = client;
             midas = client;
@@ -28,6 +27,7 @@ namespace KNmRcertBD.Tests
         public void Dispose()
         {
             client.Dispose();
+            server.Dispose();
         }
 
         /// <summary>Creates a provider table with the rows (1, uno) and (2, dos).</summary>

@@ -8,7 +8,11 @@ using Xunit;
 
 namespace KNmRcertBD.Tests
 {
-    /// <summary>The stand-in server, opened in this process on a free loopback port.</summary>
+    /// <summary>
+    /// The stand-in server, opened in this process on a free loopback port, a new one for each
+    /// test: Mono's net.tcp listener can drop a connection that it accepts while another session
+    /// of the same host is closing.
+    /// </summary>
     public sealed class ServerFixture : IDisposable
     {
         public const string User = "demo";
@@ -52,10 +56,5 @@ namespace KNmRcertBD.Tests
         {
             host.Close();
         }
-    }
-
-    [CollectionDefinition("server")]
-    public class ServerCollection : ICollectionFixture<ServerFixture>
-    {
     }
 }
