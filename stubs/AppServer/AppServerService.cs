@@ -162,8 +162,8 @@ namespace AppServer
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object[] Params, ref object OwnerData)
         {
             Log("AS_GetRecords", ProviderName, Count, Options, CommandText, Params, OwnerData);
-            string sql = CommandText == "" ? "SELECT * FROM \"" + ProviderName + "\"" : CommandText;
-            DataTable table = Run(sql, Params ?? new object[0], r => Table(r, ProviderName, Count));
+            DataTable table = CommandText == "" ? WholeTable(ProviderName, Count)
+                : Run(CommandText, Params ?? new object[0], r => Table(r, ProviderName, Count));
             RecsOut = table.Rows.Count;
             return Packet(table);
         }
