@@ -49,9 +49,8 @@ namespace KNmRcertBD
             // not the faulted one. The stored g_valueA and g_valueB are reused, so Set_Appserver
             // must have run at least once.
             Set_Appserver(g_valueA, g_valueB);
-            // Only a return of 1 counts as a failed re-login. When ProgramLogin swallows a
-            // CommunicationException or TimeoutException it returns 0, so a re-login that could
-            // not reach the server does not throw here; the retried call that follows then fails.
+            // A return of 1 is a failed re-login: a rejected one, or one that could not reach the
+            // server, for which ProgramLogin returns 1 with the exception text.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -60,12 +59,16 @@ namespace KNmRcertBD
 
         /// <summary>
         /// Stores the endpoint values before building the channel, so that later reconnects target
-        /// the same server. Calling it again replaces com without closing the previous channel.
+        /// the same server. Calling it again aborts the previous channel before replacing com.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             ServiceWrapper<IAppServerService> factory = default(ServiceWrapper<IAppServerService>);
             factory = new ServiceWrapper<IAppServerService>(valueA, valueB);
             com = factory.Channel;
@@ -401,20 +404,19 @@ namespace KNmRcertBD
 			}
 			catch (CommunicationException ex)
 			{
-				// Connection problems during login are not thrown. The method returns 0 with the
-				// exception text in p_txtError and 0 in p_data_out, and the caller has to check
-				// p_txtError.
+				// Connection problems during login are not thrown. The method returns 1, as for a
+				// rejected login, with the exception text in p_txtError and 0 in p_data_out.
 				p_data_out = 0;
 				p_txtError = ex.Message;
 				
-				return 0;
+				return 1;
 			}
 			catch(TimeoutException ex)
 			{
 				p_data_out = 0;
 				p_txtError = ex.Message;
 				
-				return 0;
+				return 1;
 			}
 			
 			catch(Exception ex)
@@ -739,7 +741,8 @@ namespace KNmRcertBD
 		public void Dispose()
 		{
 			// A faulted WCF channel cannot be closed cleanly, so it is aborted. Any other state
-			// gets an orderly Close. The cast assumes com was produced by a channel factory.
+			// gets an orderly Close, and is aborted when the Close fails. The cast assumes com was
+			// produced by a channel factory.
 			if(com != null)
 			{
 				if (((IClientChannel)com).State == CommunicationState.Faulted) 
@@ -748,7 +751,18 @@ namespace KNmRcertBD
 				}
 				else
 				{
-				((ICommunicationObject)((IClientChannel)com)).Close();
+					try
+					{
+						((ICommunicationObject)((IClientChannel)com)).Close();
+					}
+					catch (CommunicationException)
+					{
+						((IClientChannel)com).Abort();
+					}
+					catch (TimeoutException)
+					{
+						((IClientChannel)com).Abort();
+					}
 				}
 			}
 		}

@@ -5,7 +5,7 @@ namespace KactusDiscovery
     /// <summary>
     /// Builds the channel to the application server at net.tcp://valueA:valueB/KNmRcertWCF, where
     /// valueA is the server's host and valueB its port. The binding carries a session, as the
-    /// contract requires.
+    /// contract requires. The factory is aborted once its channel is closed or aborted.
     /// </summary>
     public class ServiceWrapper<T>
     {
@@ -16,6 +16,7 @@ namespace KactusDiscovery
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
                 new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/KNmRcertWCF"));
             Channel = factory.CreateChannel();
+            ((ICommunicationObject)Channel).Closed += delegate { factory.Abort(); };
         }
     }
 }

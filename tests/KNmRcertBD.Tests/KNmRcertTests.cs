@@ -295,8 +295,8 @@ namespace KNmRcertBD.Tests
             Assert.Equal(0, ((IKNmRcert)sql).EjecutarSQL(new object[] { "SELECT * FROM RECOVER WHERE ID = ?", 2 }, out dataOut, out error));
             Assert.Equal(new[] { "dos" }, Names(((object[])dataOut)[0]));
 
-            // ProgramLogin does not reconnect: a lost connection returns 0 with the message.
-            Assert.Equal(0, ((IKNmRcert)login).ProgramLogin(new object[] { ServerFixture.User, ServerFixture.Password }, out dataOut, out error));
+            // ProgramLogin does not reconnect: a lost connection returns 1 with the message.
+            Assert.Equal(1, ((IKNmRcert)login).ProgramLogin(new object[] { ServerFixture.User, ServerFixture.Password }, out dataOut, out error));
             Assert.Equal(0, dataOut);
             Assert.False(string.IsNullOrEmpty(error));
 
