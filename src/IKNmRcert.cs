@@ -11,7 +11,7 @@ namespace KNmRcertBD
     [Guid("129C90E1-C3B7-44E6-8589-D9A9D9EDB4E3")]
     public interface IKNmRcert
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         /// <summary>
         /// Returns 1 when the server rejects the login. On connection errors it returns 0 with the
         /// message in p_txtError.

@@ -30,8 +30,8 @@ namespace KNmRcertBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         public KNmRcert()
         {}
@@ -46,9 +46,9 @@ namespace KNmRcertBD
         private void InicializaServer()
         {
             // The channel is rebuilt first so that ProgramLogin below runs on the new session and
-            // not the faulted one. The stored g_valueA and g_valueB are reused, so Set_Appserver
+            // not the faulted one. The stored g_host and g_port are reused, so Set_Appserver
             // must have run at least once.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // A return of 1 is a failed re-login: a rejected one, or one that could not reach the
             // server, for which ProgramLogin returns 1 with the exception text.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -61,16 +61,16 @@ namespace KNmRcertBD
         /// Stores the endpoint values before building the channel, so that later reconnects target
         /// the same server. Calling it again aborts the previous channel before replacing com.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null)
             {
                 ((IClientChannel)com).Abort();
             }
             ServiceWrapper<IAppServerService> factory = default(ServiceWrapper<IAppServerService>);
-            factory = new ServiceWrapper<IAppServerService>(valueA, valueB);
+            factory = new ServiceWrapper<IAppServerService>(host, port);
             com = factory.Channel;
         }
 
