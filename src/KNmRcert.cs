@@ -69,9 +69,7 @@ namespace KNmRcertBD
             {
                 ((IClientChannel)com).Abort();
             }
-            ServiceWrapper<IAppServerService> factory = default(ServiceWrapper<IAppServerService>);
-            factory = new ServiceWrapper<IAppServerService>(host, port);
-            com = factory.Channel;
+            com = new ServiceWrapper<IAppServerService>(host, port).Channel;
         }
 
 /*======================================================================================================================
@@ -392,8 +390,7 @@ namespace KNmRcertBD
 				// reported through the general handler.
 				object[] vProgramLogin = (object[])p_data_in;
 				object[] auxOut;
-				int retVal = default(int);
-				retVal = com.ProgramLogin(vProgramLogin, out auxOut, out p_txtError);
+				int retVal = com.ProgramLogin(vProgramLogin, out auxOut, out p_txtError);
 				p_data_out = auxOut;
 				return retVal;
 
@@ -449,8 +446,7 @@ namespace KNmRcertBD
 			try
 			{
 				object[] auxOut;
-				int retVal = default(int);
-				retVal = com.Generic(varDataIN, out auxOut);
+				int retVal = com.Generic(varDataIN, out auxOut);
 				pDataOUT = auxOut;
 				return retVal;
 			}
@@ -570,9 +566,7 @@ namespace KNmRcertBD
 			try
 			{
 				object[] vGenerarRMT = (object[])pDataIN;
-				int retVal = default(int);
-				retVal = com.GenerarRMT(vGenerarRMT);
-				return retVal;
+				return com.GenerarRMT(vGenerarRMT);
 			}
 			catch (FaultException ex)
 			{
@@ -630,8 +624,7 @@ namespace KNmRcertBD
 			{
 				object[] vEjecutarSQL = (object[])pDataIN;
 				object[] auxOut;
-				int retVal = default(int);
-				retVal = com.EjecutarSQL(vEjecutarSQL, out auxOut, out pStError);
+				int retVal = com.EjecutarSQL(vEjecutarSQL, out auxOut, out pStError);
 				pDataOUT = auxOut;
 				return retVal;
 			}
@@ -646,8 +639,7 @@ namespace KNmRcertBD
 				InicializaServer();
 				object[] vEjecutarSQL = (object[])pDataIN;
 				object[] auxOut;
-				int retVal = default(int);
-				retVal = com.EjecutarSQL(vEjecutarSQL, out auxOut, out pStError);
+				int retVal = com.EjecutarSQL(vEjecutarSQL, out auxOut, out pStError);
 				pDataOUT = auxOut;
 				return retVal;
             }
@@ -656,8 +648,7 @@ namespace KNmRcertBD
 				InicializaServer();
 				object[] vEjecutarSQL = (object[])pDataIN;
 				object[] auxOut;
-				int retVal = default(int);
-				retVal = com.EjecutarSQL(vEjecutarSQL, out auxOut, out pStError);
+				int retVal = com.EjecutarSQL(vEjecutarSQL, out auxOut, out pStError);
 				pDataOUT = auxOut;
 				return retVal;
             }				
@@ -677,8 +668,7 @@ namespace KNmRcertBD
 			{
 				object[] vValidarQuerys = (object[])pDataIn;
 				object[] auxOut;
-				int retVal = default(int);
-				retVal = com.ValidarQuerys(vValidarQuerys, out auxOut, out pStError);
+				int retVal = com.ValidarQuerys(vValidarQuerys, out auxOut, out pStError);
 				pDataOut = auxOut;
 				return retVal;
 			}
@@ -710,8 +700,7 @@ namespace KNmRcertBD
 			{
 				object[] vCalcularVariable = (object[])pDataIn;
 				object[] auxOut;
-				int retVal = default(int);
-				retVal = com.CalcularVariable(vCalcularVariable, out auxOut, out pStError);
+				int retVal = com.CalcularVariable(vCalcularVariable, out auxOut, out pStError);
 				pDataOut = auxOut;
 				return retVal;
 
@@ -753,7 +742,7 @@ namespace KNmRcertBD
 				{
 					try
 					{
-						((ICommunicationObject)((IClientChannel)com)).Close();
+						((IClientChannel)com).Close();
 					}
 					catch (CommunicationException)
 					{
