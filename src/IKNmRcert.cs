@@ -13,8 +13,8 @@ namespace KNmRcertBD
     {
         void Set_Appserver(string host, string port);
         /// <summary>
-        /// Returns 1 when the server rejects the login. On connection errors it returns 0 with the
-        /// message in p_txtError.
+        /// Returns 1 when the server rejects the login. On connection errors it also returns 1, with
+        /// the message in p_txtError.
         /// </summary>
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
